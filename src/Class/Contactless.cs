@@ -1,0 +1,106 @@
+namespace EvviZo.Class
+{
+    public class Contactless
+    {
+        public string ID { get; set; }
+        public TxnObject.TxnClass CardType { get; set; }
+        public bool EnablePartialSelection { get; set; }
+        public bool Enable { get; set; }
+        public string FloorLimit { get; set; }
+        public string CVMLimit { get; set; }
+        public string TransactionLimit { get; set; }
+        public TAC TACode { get; set; }
+        public string VisaTTQ { get; set; }
+        public string PayPassMagstripeVersionNumber { get; set; }
+        public string AppVersion { get; set; }
+        public string UDOLDefault { get; set; }
+        public string Capabilities { get; set; }
+        public string AdditionalTerminalCapabilities { get; set; }
+
+        /// <summary>
+        /// Partial selection and the application start enabled, and TACode is never null on a new
+        /// instance.
+        /// </summary>
+        public Contactless()
+        {
+            TACode = new TAC();
+            EnablePartialSelection = true;
+            Enable = true;
+        }
+
+        /// <summary>
+        /// Left empty, so calling this changes no values.
+        /// </summary>
+        public void SetDefaultValues()
+        {
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0} EMV Contactless AID", ID);
+        }
+
+        public void Validate()
+        {
+            // Only uppercase hex digits match, and an empty string fails the "+".
+            var regex = new System.Text.RegularExpressions.Regex("^[A-F0-9]+$");
+
+            // ID is never upper-cased, so lowercase hex fails the regex below. A null ID throws
+            // here rather than raising TxnException.
+            if (ID.Length == 0)
+            {
+                throw new TxnException("AID is empty for " + ToString());
+            }
+            if (!(regex).IsMatch(ID))
+            {
+                throw new TxnException("AID has invalid character(s) for " + ToString());
+            }
+            // Only identifiers starting with A000000003 skip the version and action code checks.
+            // Substring throws if ID is shorter than 10 characters, which the earlier checks do
+            // not rule out.
+            if (ID.Substring(0, 10) != "A000000003")
+            {
+                AppVersion = AppVersion.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
+                // AppVersion is upper-cased but only its length is checked, not its characters, so
+                // "00Z2" passes.
+                if (AppVersion.Length != 4)
+                {
+                    throw new TxnException("AppVersion is incorrect length for " + ToString());
+                }
+
+                // Each action code is upper-cased and stored back before checking, so valid
+                // lowercase input is kept in normalized form. Ten hex characters means five bytes,
+                // e.g. "FC50BCA000".
+                TACode.TACDefault = TACode.TACDefault.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
+                if (TACode.TACDefault.Length != 10)
+                {
+                    throw new TxnException("TACDefault is incorrect length for " + ToString());
+                }
+                if (!(regex).IsMatch(TACode.TACDefault))
+                {
+                    throw new TxnException("TACDefault has invalid character(s) for " + ToString());
+                }
+
+                TACode.TACDenial = TACode.TACDenial.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
+                if (TACode.TACDenial.Length != 10)
+                {
+                    throw new TxnException("TACDenial is incorrect length for " + ToString());
+                }
+                if (!(regex).IsMatch(TACode.TACDenial))
+                {
+                    throw new TxnException("TACDenial has invalid character(s) for " + ToString());
+                }
+
+                TACode.TACOnline = TACode.TACOnline.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
+                if (TACode.TACOnline.Length != 10)
+                {
+                    throw new TxnException("TACOnline is incorrect length for " + ToString());
+                }
+                if (!(regex).IsMatch(TACode.TACOnline))
+                {
+                    throw new TxnException("TACOnline has invalid character(s) for " + ToString());
+                }
+            }
+        }
+    }
+}
