@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
-using Tags;
 
 namespace EvviZo.Class
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Tags;
 
 
 namespace EvviZo.Class                                
@@ -114,9 +113,9 @@ namespace EvviZo.Class
 
             try
             {   
-                // Handlers are not called for ModeType.None, yet the text is still written to the
+                // Handlers are not called for Mode.Hidden, yet the text is still written to the
                 // file above.
-                if (PINPadTraceEvent != null && e.TraceMode != TraceEventArgs.ModeType.None)
+                if (PINPadTraceEvent != null && e.TraceMode != TraceEventArgs.Mode.Hidden)
                 {
                     PINPadTraceEvent(this, e);
                 }
@@ -146,12 +145,12 @@ namespace EvviZo.Class
         internal void TriggerReaderTraceEvent(object sender, TraceEventArgs e)
         {
             // Same order as the PIN pad trace: file first, then the handler, which is skipped for
-            // ModeType.None.
+            // Mode.Hidden.
             WriteToTraceFile(_readerTraceFileName, e.TraceText);
 
             try
             {
-                if (ReaderTraceEvent != null && e.TraceMode != TraceEventArgs.ModeType.None)
+                if (ReaderTraceEvent != null && e.TraceMode != TraceEventArgs.Mode.Hidden)
                 {
                     ReaderTraceEvent(this, e);
                 }

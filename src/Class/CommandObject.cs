@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Text;
 using System.Globalization;
-using Performance;
 using PINPadEMV.AshraitEmv;
 
 namespace EvviZo.Class
@@ -141,7 +140,7 @@ namespace EvviZo.Class
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        protected override void ReceivedData(Object sender, PinPadEMV.AshraitEmv.ReceivedDataEventArgs e)
+        protected override void ReceivedData(Object sender, PINPadEMV.AshraitEmv.ReceivedDataEventArgs e)
         {
             // Replies are handled only while _flag is set. Each command sets it right after Send,
             // and a timeout or exception clears it. A reply that arrives after the caller has

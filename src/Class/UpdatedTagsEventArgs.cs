@@ -1,4 +1,4 @@
-using EvviZo.Tags;
+using static EvviZo.Class.Tags;
 using System;
 using System.Collections.Generic;
 using System.Linq;

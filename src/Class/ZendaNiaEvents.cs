@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Globalization;
-using Tags;
 
 namespace EvviZo.Class
 {

@@ -1,0 +1,11 @@
+namespace EvviZo.Class
+{
+    public class HostObjectList
+    {
+        public enum HostType
+        {
+            None,
+            Ashrait,
+        }
+    }
+}
