@@ -52,7 +52,7 @@ namespace PINPadEMV.AshraitEmv
             byte[] reply = Encoding.Default.GetBytes(Answer(request));
             new Thread(() =>
             {
-                Thread.Sleep(20);
+                Thread.Sleep(50);
                 var action = ReceivedAction;
                 if (action != null)
                     action(this, new ReceivedDataEventArgs(reply));
