@@ -2,6 +2,7 @@
 // Usage: dotnet run --project examples/Purchase -- [amount in minor units] [working folder]
 using System;
 using System.IO;
+using System.Text;
 using EvviZo.Class;
 
 class Program
@@ -17,7 +18,7 @@ class Program
         config.PINPad.SetDefaultValues();
         config.PINPad.SerialCommPort = "COM1";
         config.SerialDataSentAction = (sender, e) => Console.WriteLine("  >> " + e.Data);
-        config.SerialDataReceivedAction = (sender, e) => Console.WriteLine("  << " + System.Text.Encoding.Default.GetString(e.Data));
+        config.SerialDataReceivedAction = (sender, e) => Console.WriteLine("  << " + Encoding.Default.GetString(e.Data));
 
         var cte = new CTE(folder);
         cte.Events.EnableLogging = true;
@@ -28,35 +29,35 @@ class Program
             return 1;
 
         txn.TagsObj.SetIntValue(Tags.EmvElement.t9F02_PRIMARY_AMOUNT, amount);
-        txn.TagsObj.SetIntValue(Tags.EmvElement.t9F03_SECONDARY_AMOUNT, 0);
         txn.TagsObj.SetIntValue(Tags.EmvElement.t5F2A_CURRENCY_CODE, (int)TxnObject.CurrencyCode.ILS);
         txn.TagsObj.SetStringValue(Tags.EmvElement.t9C_EMV_TXN_TYPE, "00");
+        txn.TagsObj.SetIntValue(Tags.EmvElement.t9F03_SECONDARY_AMOUNT, 0);
         txn.TagsObj.SetIntValue(Tags.PrivateElement.T005_TIMEOUT, 30);
         txn.TagsObj.SetIntValue(Tags.PrivateElement.T007_ALLOWED_INPUT_TYPE, 7);
         txn.TagsObj.SetIntValue(Tags.PrivateElement.T021_MESSAGE_CODE, (int)TxnObject.PINPadMessage.TnxApprovedRemoveCard);
 
-        var steps = new Func<CTETxnObject, TxnObject.PINPadResultCode>[] { cte.StartTransaction, cte.GetCardEntry, cte.ProcessEMV, null, cte.FinishEMV, cte.FinishTransaction };
-        string[] names = { "StartTransaction", "GetCardEntry", "ProcessEMV", null, "FinishEMV", "FinishTransaction" };
-        for (int i = 0; i < steps.Length; i++)
+        bool ok = Run("StartTransaction", cte.StartTransaction, txn)
+            && Run("GetCardEntry", cte.GetCardEntry, txn)
+            && Run("ProcessEMV", cte.ProcessEMV, txn);
+        if (ok)
         {
-            if (steps[i] == null)
-            {
-                // The host's answer: approved.
-                txn.TagsObj.SetStringValue(Tags.EmvElement.t8A_AUTH_RESPONSE_CODE, "00");
-                continue;
-            }
-            TxnObject.PINPadResultCode result = steps[i](txn);
-            Console.WriteLine(names[i] + ": " + result.ToDescription());
-            if (result != TxnObject.PINPadResultCode.Success)
-            {
-                cte.Close(txn);
-                return 1;
-            }
+            // The host approved the transaction.
+            txn.TagsObj.SetStringValue(Tags.EmvElement.t8A_AUTH_RESPONSE_CODE, "00");
+            ok = Run("FinishEMV", cte.FinishEMV, txn) && Run("FinishTransaction", cte.FinishTransaction, txn);
         }
-        Console.WriteLine("Tags:");
-        Console.Write(txn.TagsObj.ListToString());
         cte.Close(txn);
         Console.WriteLine("Close: Success");
-        return 0;
+        return ok ? 0 : 1;
+    }
+
+    /// <summary>
+    /// Runs one step, then prints its result code and the tags the pad returned.
+    /// </summary>
+    static bool Run(string name, Func<CTETxnObject, TxnObject.PINPadResultCode> step, CTETxnObject txn)
+    {
+        TxnObject.PINPadResultCode result = step(txn);
+        Console.WriteLine(name + ": " + result.ToDescription());
+        Console.Write(Tags.ListToString(txn.TagsObj.ToList.FindAll(t => t.ReceivedInLastResponse)));
+        return result == TxnObject.PINPadResultCode.Success;
     }
 }
