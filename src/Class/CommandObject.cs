@@ -472,9 +472,46 @@ namespace EvviZo.Class
             }
         }
 
+        /// <summary>
+        /// Sends AbortTransaction with a fixed 3-second wait and no ping. It waits for its own reply,
+        /// so that the reply is not left signalled for the next command, and returns true only
+        /// when T00A holds Success.
+        /// </summary>
         public bool Cancel()
         {
-            return true;
+            try
+            {
+                Globals.Instance.Log.Info("Begin Method", GetType().Name + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _tagsObj.SetStringValue(Tags.PrivateElement.T001_COMMAND, ((int)Message.PinPadCommands.AbortTransaction).ToString("X3"));
+                _tagsObj.SetStringValue(Tags.PrivateElement.T057_PACKET_DIRECTION, ((int)Message.PinPadPacketDirections.Request).ToString("X3"));
+                _tagsObj.SetReceivedAllTags(false);
+                var dataToSend = new StringBuilder();
+                dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T001_COMMAND).ToTLV());
+                dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T057_PACKET_DIRECTION).ToTLV());
+                pinPad.Send(dataToSend.ToString());
+                _flag = true;
+                OnDataSent(dataToSend.ToString());
+                if (!comEvent.WaitOne(new TimeSpan(0, 0, 3)))
+                {
+                    _flag = false;
+                    _tagsObj.SetIntValue(Tags.PrivateElement.T00A_RESULT_CODE, (int)Message.PinPadResultCodes.ErrorNoResponse);
+                    _tagsObj.SetReceivedValue(_tagsObj.GetTagItem(Tags.PrivateElement.T00A_RESULT_CODE), true);
+                    return false;
+                }
+                var pinPadResultCode = (TxnObject.PINPadResultCode)_tagsObj.GetIntValue(Tags.PrivateElement.T00A_RESULT_CODE);
+                if (pinPadResultCode == TxnObject.PINPadResultCode.Success)
+                {
+                    return true;
+                }
+
+                return false;
+            }
+            catch (Exception exception)
+            {
+                _flag = false;
+                Globals.Instance.Log.Error(exception, GetType().Name + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                throw new TxnException(Message.GetOperatorText(Message.OperatorMessageID.COMMS_AGENT_CONNECTION_ERROR) + exception.Message, exception.GetType().Name);
+            }
         }
 
         /// <summary>

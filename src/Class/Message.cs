@@ -92,6 +92,7 @@ namespace EvviZo.Class
             FileTransferFinish = (int)TxnObject.Command.tD_EOF,
             SoftwareActivate = (int)TxnObject.Command.tE_SoftwareActivate,
             UICommand = (int)TxnObject.Command.t19_UICommand,
+            AbortTransaction = (int)TxnObject.Command.t1D_AbortTransaction,
             Message = (int)TxnObject.Command.t20_FinishTransaction,
         }
 

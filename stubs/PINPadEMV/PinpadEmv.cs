@@ -105,6 +105,7 @@ namespace PINPadEMV.AshraitEmv
                 case "00D":
                 case "00E":
                 case "019":
+                case "01D":
                 case "020":
                     break;
                 default:

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using EvviZo.Class;
-using EvviZo.Interface;
 using Xunit;
 
 namespace CTE.Tests
@@ -18,7 +18,7 @@ namespace CTE.Tests
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "cte-" + Guid.NewGuid().ToString("N"));
         private readonly EvviZo.Class.CTE _cte;
         private readonly List<string> _sent = new List<string>();
-        private int _received;
+        private readonly List<string> _received = new List<string>();
 
         public CteSessionTests()
         {
@@ -38,7 +38,7 @@ namespace CTE.Tests
             var config = new CTEConfig();
             config.PINPad = new PINPad { SerialCommPort = port };
             config.SerialDataSentAction = (sender, e) => { lock (_sent) _sent.Add(e.Data); };
-            config.SerialDataReceivedAction = (sender, e) => Interlocked.Increment(ref _received);
+            config.SerialDataReceivedAction = (sender, e) => { lock (_received) _received.Add(Encoding.Default.GetString(e.Data)); };
             return config;
         }
 
@@ -185,55 +185,17 @@ namespace CTE.Tests
             }
         }
 
-        private class RecordingPad : IPINPad
-        {
-            public int Cancels;
-            public bool Closed;
-            public event EventHandler<EventLogArgs> PINPadEventLog { add { } remove { } }
-            public event EventHandler<TraceEventArgs> PINPadTraceEvent { add { } remove { } }
-            public event PinPadBase.SerialDataReceivedLogHandler SerialDataReceivedLog { add { } remove { } }
-            public event PinPadBase.SerialDataSentLogEventHandler SerialDataSentLog { add { } remove { } }
-            public bool IsOpen { get { return !Closed; } }
-            public bool IsCardInserted { get { return false; } }
-            public bool IsSignatureCaptureSupported { get { return false; } }
-            public bool IsPinOperationsSupported { get { return false; } }
-            public bool UsePing { get { return false; } }
-            public void Open() { }
-            public void Close() { Closed = true; }
-            public string GetSerialNumber() { return ""; }
-            public bool Upload(string fileName) { return true; }
-            public bool Cancel() { Cancels++; return true; }
-            public bool FinishTransaction() { return true; }
-            public bool EmvExecute() { return true; }
-            public bool EmvFinish() { return true; }
-            public void Dispose() { }
-            public bool GetCardEntry() { return true; }
-            public bool UiCommand() { return true; }
-            public bool Ping(bool closePort) { return true; }
-            public void SendSoftwareActivate() { }
-            public bool EnterLltMode() { return true; }
-            public bool RestartPinPad() { return true; }
-            public bool CommunicationTest() { return true; }
-        }
-
         [Fact]
-        public void CancelAndClose_CancelTheOpenSessionOnly()
+        public void CancelAndClose_AbortTheOpenSessionOnly()
         {
             CTETxnObject txn = Open();
-            IPINPad pad = txn.PINPadObj;
-            var recorder = new RecordingPad();
-            txn.PINPadObj = recorder;
             _cte.CancelCTETxn();
-            Assert.Equal(1, recorder.Cancels);
+            Assert.True(SpinWait.SpinUntil(() => { lock (_received) return _received.Any(r => r.StartsWith("T001000301D") && r.EndsWith("T00A00010")); }, 2000));
             _cte.Close(txn);
-            Assert.True(recorder.Closed);
+            Assert.False(txn.PINPadObj.IsOpen);
             _cte.CancelCTETxn();
-            Assert.Equal(1, recorder.Cancels);
-
-            CTETxnObject second = Open();
-            _cte.Close(second);
-            Assert.False(second.PINPadObj.IsOpen);
-            pad.Close();
+            lock (_sent)
+                Assert.Single(_sent, s => s.StartsWith("T001000301D"));
         }
 
         [Fact]
@@ -264,7 +226,7 @@ namespace CTE.Tests
             Assert.Contains("Sent: T0010003009", File.ReadAllText(_folder + "\\Traces\\PINPad Trace.txt"));
             Assert.True(eventLogs > 0 && traces > 0 && tagUpdates > 0);
             Assert.NotEmpty(_sent);
-            Assert.True(SpinWait.SpinUntil(() => _received > 0, 2000));
+            Assert.True(SpinWait.SpinUntil(() => { lock (_received) return _received.Count > 0; }, 2000));
         }
 
         [Fact]

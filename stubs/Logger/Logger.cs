@@ -1,3 +1,5 @@
+// Stand-in for the maker's separate logging library: it writes each line through
+// System.Diagnostics.Trace.
 using System;
 using System.Diagnostics;
 
