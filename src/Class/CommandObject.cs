@@ -475,10 +475,15 @@ namespace EvviZo.Class
         /// <summary>
         /// Sends AbortTransaction with a fixed 3-second wait and no ping. It waits for its own reply,
         /// so that the reply is not left signalled for the next command, and returns true only
-        /// when T00A holds Success.
+        /// when T00A holds Success. A link that is not open has nothing to abort: it sends nothing
+        /// and returns false.
         /// </summary>
         public bool Cancel()
         {
+            if (!_open)
+            {
+                return false;
+            }
             try
             {
                 Globals.Instance.Log.Info("Begin Method", GetType().Name + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);

@@ -188,6 +188,9 @@ namespace CTE.Tests
         [Fact]
         public void CancelAndClose_AbortTheOpenSessionOnly()
         {
+            CTEConfig noSentLog = Config();
+            noSentLog.SerialDataSentAction = null;
+            Assert.Null(_cte.Open(noSentLog));
             CTETxnObject txn = Open();
             _cte.CancelCTETxn();
             Assert.True(SpinWait.SpinUntil(() => { lock (_received) return _received.Any(r => r.StartsWith("T001000301D") && r.EndsWith("T00A00010")); }, 2000));
