@@ -96,6 +96,8 @@ namespace EvviZo.Class
       // Requires at least one character, so an empty string fails the match.
       Regex rxHEX = new Regex(@"^[A-F0-9]+$");
 
+      this.ID = this.ID.ToUpper(CultureInfo.InvariantCulture);
+
       if (this.ID.Length == 0)
       {
         throw new TxnException("AID is empty for " + this.ToString());
@@ -108,10 +110,14 @@ namespace EvviZo.Class
 
       this.AppVersion = this.AppVersion.ToUpper(CultureInfo.InvariantCulture);
 
-      // Only length is checked here. The characters of AppVersion are not checked against rxHEX.
       if (this.AppVersion.Length != 4)
       {
         throw new TxnException("AppVersion is incorrect length for " + this.ToString());
+      }
+
+      if (!rxHEX.IsMatch(this.AppVersion))
+      {
+        throw new TxnException("AppVersion has invalid character(s) for " + this.ToString());
       }
 
       this.TACode.TACDefault = this.TACode.TACDefault.ToUpper(CultureInfo.InvariantCulture);

@@ -85,6 +85,7 @@ namespace EvviZo.Class
 				{
 					cTETxnObject.PINPadObj.Close();
 				}
+				this.CancelEvent -= new EventHandler(cTETxnObject.Cancel);
 				Globals.Instance.Log.Error(ex, "Open");
 				result = null;
 			}
@@ -157,8 +158,8 @@ namespace EvviZo.Class
 		}
 
 		/// <summary>
-		/// A null object is ignored. Besides closing the pad, this ends the event log and disposes
-		/// this CTE.
+		/// A null object is ignored. Besides closing and disposing the object's pad, this ends the
+		/// event log, and disposes this CTE when the object is the one Open kept.
 		/// </summary>
 		public void Close(CTETxnObject cteTxnObject)
 		{
@@ -172,9 +173,16 @@ namespace EvviZo.Class
 				if (flag2)
 				{
 					cteTxnObject.PINPadObj.Close();
+					cteTxnObject.PINPadObj.Dispose();
 				}
 				this.Events.EndEventLog();
-				this.Dispose();
+				// Dispose acts on the kept object, so closing another one, such as a new object
+				// whose link test failed, leaves the kept session open.
+				bool flag3 = cteTxnObject == this._cteTxnObject;
+				if (flag3)
+				{
+					this.Dispose();
+				}
 			}
 		}
 
@@ -314,8 +322,9 @@ namespace EvviZo.Class
 				}
 				result = TxnObject.PINPadResultCode.None;
 			}
-			catch (Exception)
+			catch (Exception ex2)
 			{
+				Globals.Instance.Log.Error(ex2, "StartTransaction");
 				result = TxnObject.PINPadResultCode.None;
 			}
 			return result;
@@ -669,7 +678,7 @@ namespace EvviZo.Class
 					int num3 = intValue;
 					// Only language 2 maps to iw_IL; any other value, unknown ones included, sends
 					// en_US. The int tag is overwritten with this string before the command goes
-					// out.
+					// out, and set back to the number once the pad has answered.
 					if (num3 != 2)
 					{
 						value = "en_US";
@@ -680,6 +689,7 @@ namespace EvviZo.Class
 					}
 					txnObj.TagsObj.SetStringValue(Tags.PrivateElement.T05B_DISPLAY_LANGUAGE, value);
 					txnObj.PINPadObj.FinishTransaction();
+					txnObj.TagsObj.SetIntValue(Tags.PrivateElement.T05B_DISPLAY_LANGUAGE, intValue);
 					Tags.TagItem tagItem = txnObj.TagsObj.GetTagItem(Tags.PrivateElement.T00A_RESULT_CODE);
 					bool receivedInLastResponse = tagItem.ReceivedInLastResponse;
 					if (receivedInLastResponse)
@@ -764,16 +774,21 @@ namespace EvviZo.Class
 						bool receivedInLastResponse = tagItem.ReceivedInLastResponse;
 						if (receivedInLastResponse)
 						{
-							// Overwritten on each file, and the loop goes on after a failing code,
-							// so the result is that of the last file.
+							// Overwritten on each file; the first failing code stops the loop, so
+							// the files after it are not sent and the result is that failure.
 							pINPadResultCode = (TxnObject.PINPadResultCode)Enum.Parse(typeof(TxnObject.PINPadResultCode), tagItem.TagValue);
 						}
 						else
 						{
 							pINPadResultCode = TxnObject.PINPadResultCode.RunningCommandFailed;
 						}
+						if (pINPadResultCode != TxnObject.PINPadResultCode.Success)
+						{
+							break;
+						}
 					}
-					if (softwareActivate)
+					// Activation follows only an upload in which every file succeeded.
+					if (softwareActivate && pINPadResultCode == TxnObject.PINPadResultCode.Success)
 					{
 						txnObj.PINPadObj.SendSoftwareActivate();
 					}
@@ -1062,6 +1077,7 @@ namespace EvviZo.Class
 					txnObj.TagsObj.SetStringValue(Tags.PrivateElement.T029_ACTION, "00");
 					txnObj.TagsObj.RemoveTag(Tags.PrivateElement.T02C_MANUAL_INPUT_TYPE_VECTOR);
 					txnObj.PINPadObj.UiCommand();
+					txnObj.TagsObj.SetIntValue(Tags.PrivateElement.T05B_DISPLAY_LANGUAGE, intValue);
 					Tags.TagItem tagItem = txnObj.TagsObj.GetTagItem(Tags.PrivateElement.T00A_RESULT_CODE);
 					bool receivedInLastResponse = tagItem.ReceivedInLastResponse;
 					if (receivedInLastResponse)
@@ -1131,6 +1147,7 @@ namespace EvviZo.Class
 					txnObj.TagsObj.SetStringValue(Tags.PrivateElement.T029_ACTION, "01");
 					txnObj.TagsObj.RemoveTag(Tags.PrivateElement.T021_MESSAGE_CODE);
 					txnObj.PINPadObj.UiCommand();
+					txnObj.TagsObj.SetIntValue(Tags.PrivateElement.T05B_DISPLAY_LANGUAGE, intValue);
 					Tags.TagItem tagItem = txnObj.TagsObj.GetTagItem(Tags.PrivateElement.T00A_RESULT_CODE);
 					bool receivedInLastResponse = tagItem.ReceivedInLastResponse;
 					if (receivedInLastResponse)

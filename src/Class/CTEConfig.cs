@@ -152,6 +152,7 @@ namespace EvviZo.Class
                                     
             public ConfigObject()
             {                             
+                PINPad = new PINPad();
             }
 
             public override string ToString()
@@ -161,8 +162,6 @@ namespace EvviZo.Class
 
             public void SetDefaultValues()
             {
-                // PINPad is never created here, so a ConfigObject built by the constructor rather
-                // than loaded from a file throws on this call.
                 PINPad.SetDefaultValues();
             }
 

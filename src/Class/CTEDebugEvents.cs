@@ -208,9 +208,9 @@ namespace EvviZo.Class
 
             try
             {                
-                if (!Directory.Exists(Path.GetDirectoryName(fileName)))
+                if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(fileName))))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(fileName)));
                 }
             }
             catch (Exception ex)

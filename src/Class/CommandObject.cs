@@ -20,8 +20,9 @@ namespace EvviZo.Class
         /// </summary>
         private AutoResetEvent comEvent = new AutoResetEvent(false);
         /// <summary>
-        /// Gates ReceivedData. It is set after each Send and cleared on timeout, on exception, and
-        /// in Ping after a reply. The other commands leave it set after a reply.
+        /// Gates ReceivedData. It is set before each Send, so that a reply that comes at once is
+        /// taken, and cleared on timeout, on exception, and in Ping after a reply. The other
+        /// commands leave it set after a reply.
         /// </summary>
         private bool _flag;
         /// <summary>
@@ -142,7 +143,7 @@ namespace EvviZo.Class
         /// <param name="e"></param>
         protected override void ReceivedData(Object sender, PINPadEMV.AshraitEmv.ReceivedDataEventArgs e)
         {
-            // Replies are handled only while _flag is set. Each command sets it right after Send,
+            // Replies are handled only while _flag is set. Each command sets it right before Send,
             // and a timeout or exception clears it. A reply that arrives after the caller has
             // stopped waiting is then dropped instead of overwriting tags or signalling the next
             // command's wait.
@@ -193,8 +194,8 @@ namespace EvviZo.Class
                 tagItem = _tagsObj.GetTagItem(Tags.PrivateElement.T04A_PINPAD_PARAMETERS_VECTOR);
                 if (tagItem != null && !tagItem.TagValue.Equals(string.Empty))
                     dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T04A_PINPAD_PARAMETERS_VECTOR).ToTLV());
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, 3)))
                 {
@@ -251,8 +252,8 @@ namespace EvviZo.Class
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T048_FILE_NUMBER).ToTLV());
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T049_TOTAL_NUMBER_OF_FILES).ToTLV());
                 _tagsObj.SetReceivedAllTags(false);
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 // T005 is in seconds, and each request of the upload waits that long.
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT))))
@@ -299,8 +300,8 @@ namespace EvviZo.Class
                     dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T022_BLOCK_NUMBER).ToTLV());
                     dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T02A_FILE_SESSION_NUMBER).ToTLV());
                     _tagsObj.SetReceivedAllTags(false);
-                    pinPad.Send(dataToSend.ToString());
                     _flag = true;
+                    pinPad.Send(dataToSend.ToString());
                     OnDataSent(dataToSend.ToString());
                     if (!comEvent.WaitOne(new TimeSpan(0, 0, _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT))))
                     {
@@ -339,8 +340,8 @@ namespace EvviZo.Class
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T022_BLOCK_NUMBER).ToTLV());
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T02A_FILE_SESSION_NUMBER).ToTLV());
                 _tagsObj.SetReceivedAllTags(false);
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT))))
                 {
@@ -386,8 +387,8 @@ namespace EvviZo.Class
             dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T001_COMMAND).ToTLV());
             dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T057_PACKET_DIRECTION).ToTLV());
             _tagsObj.SetReceivedAllTags(false);
-            pinPad.Send(_tagsObj.ToTLV());
             _flag = true;
+            pinPad.Send(dataToSend.ToString());
             OnDataSent(dataToSend.ToString());
             if (!comEvent.WaitOne(new TimeSpan(0, 0, _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT))))
             {
@@ -415,8 +416,8 @@ namespace EvviZo.Class
             dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T049_TOTAL_NUMBER_OF_FILES).ToTLV());
             dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T02A_FILE_SESSION_NUMBER).ToTLV());
             _tagsObj.SetReceivedAllTags(false);
-            pinPad.Send(dataToSend.ToString());
             _flag = true;
+            pinPad.Send(dataToSend.ToString());
             OnDataSent(dataToSend.ToString());
             if (!comEvent.WaitOne(new TimeSpan(0, 0, _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT))))
             {
@@ -444,8 +445,8 @@ namespace EvviZo.Class
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T001_COMMAND).ToTLV());
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T00C_PASSWORD).ToTLV());
                 var timeout = _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT);
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, timeout)))
                 {
@@ -493,8 +494,8 @@ namespace EvviZo.Class
                 var dataToSend = new StringBuilder();
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T001_COMMAND).ToTLV());
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T057_PACKET_DIRECTION).ToTLV());
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, 3)))
                 {
@@ -566,8 +567,8 @@ namespace EvviZo.Class
                 // Read before Send so the wait uses the timeout that was sent, even if the reply
                 // carries its own T005 and overwrites the tag.
                 var timeout = _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT);
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, timeout)))
                 {
@@ -624,8 +625,8 @@ namespace EvviZo.Class
                 if (tagItem != null)
                     dataToSend.Append(tagItem.ToTLV());
                 var timeout = _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT);
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, timeout)))
                 {
@@ -671,8 +672,8 @@ namespace EvviZo.Class
                 if (tagItem != null)
                     dataToSend.Append(tagItem.ToTLV());
                 var timeout = _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT);
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 // The wait is 2 seconds longer than the T005 timeout sent to the pad. For example,
                 // a T005 of 30 gives a 32-second wait.
@@ -728,8 +729,8 @@ namespace EvviZo.Class
                 tagItem = _tagsObj.GetTagItem(Tags.PrivateElement.T069_WAIT_FOR_FINISH_TRANSACTION);
                 if (tagItem != null) dataToSend.Append(tagItem.ToTLV());
                 var timeout = _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT);
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, timeout)))
                 {
@@ -783,8 +784,8 @@ namespace EvviZo.Class
                 if (tagItem != null)
                     dataToSend.Append(tagItem.ToTLV());
                 var timeout = _tagsObj.GetIntValue(Tags.PrivateElement.T005_TIMEOUT);
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 // The same 2-second margin over the T005 sent to the pad.
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, timeout + 2)))
@@ -839,8 +840,8 @@ namespace EvviZo.Class
                 timeOut = 2;
                 do
                 {
-                    pinPad.Send(dataToSend.ToString());
                     _flag = true;
+                    pinPad.Send(dataToSend.ToString());
 
                     OnDataSent(dataToSend.ToString());
                     if (comEvent.WaitOne(new TimeSpan(0, 0, timeOut)))
@@ -855,8 +856,8 @@ namespace EvviZo.Class
                 
                 if (!result)
                 {
-                    pinPad.Send(dataToSend.ToString());
                     _flag = true;
+                    pinPad.Send(dataToSend.ToString());
 
                     OnDataSent(dataToSend.ToString());
                     if (!comEvent.WaitOne(new TimeSpan(0, 0, 1)))
@@ -917,8 +918,8 @@ namespace EvviZo.Class
                 var dataToSend = new StringBuilder();
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T001_COMMAND).ToTLV());
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T00C_PASSWORD).ToTLV());
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, 3)))
                 {
@@ -958,8 +959,8 @@ namespace EvviZo.Class
                 var dataToSend = new StringBuilder();
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T001_COMMAND).ToTLV());
                 dataToSend.Append(_tagsObj.GetTagItem(Tags.PrivateElement.T057_PACKET_DIRECTION).ToTLV());
-                pinPad.Send(dataToSend.ToString());
                 _flag = true;
+                pinPad.Send(dataToSend.ToString());
                 OnDataSent(dataToSend.ToString());
                 if (!comEvent.WaitOne(new TimeSpan(0, 0, 3)))
                 {

@@ -56,16 +56,16 @@ namespace EvviZo.Class
                 throw new TxnException("AID has invalid character(s) for " + ToString());
             }
             // Only identifiers starting with A000000003 skip the version and action code checks.
-            // Substring throws if ID is shorter than 10 characters, which the earlier checks do
-            // not rule out.
-            if (ID.Substring(0, 10) != "A000000003")
+            if (!ID.StartsWith("A000000003", System.StringComparison.Ordinal))
             {
                 AppVersion = AppVersion.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
-                // AppVersion is upper-cased but only its length is checked, not its characters, so
-                // "00Z2" passes.
                 if (AppVersion.Length != 4)
                 {
                     throw new TxnException("AppVersion is incorrect length for " + ToString());
+                }
+                if (!(regex).IsMatch(AppVersion))
+                {
+                    throw new TxnException("AppVersion has invalid character(s) for " + ToString());
                 }
 
                 // Each action code is upper-cased and stored back before checking, so valid

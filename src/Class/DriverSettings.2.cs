@@ -23,10 +23,9 @@ namespace EvviZo.Class
 
       try
       {
-        string dir = Path.GetDirectoryName(_driverDataFileName);
+        // The full path gives a bare file name the current folder, which exists.
+        string dir = Path.GetDirectoryName(Path.GetFullPath(_driverDataFileName));
 
-        // A bare file name gives an empty directory, which Directory.Exists reports as missing, so
-        // CreateDirectory then throws and the caller gets the folder error.
         if (!Directory.Exists(dir))
         {
           Directory.CreateDirectory(dir);
@@ -77,10 +76,15 @@ namespace EvviZo.Class
       try
       {
         // Stays null after an empty or newly created file. A default instance is built and written
-        // at once, so the file always holds valid XML afterwards.
+        // at once, and an object already held is written to a newly created file, so the file
+        // always holds valid XML afterwards.
         if (_driverDataObject == null)
         {
           _driverDataObject = (DriverStructureDataType)Activator.CreateInstance(typeof(DriverStructureDataType));
+          Save();
+        }
+        else if (new FileInfo(_driverDataFileName).Length == 0)
+        {
           Save();
         }
 
@@ -162,7 +166,7 @@ namespace EvviZo.Class
           }
           else
           {
-            string dir = Path.GetDirectoryName(_driverDataFileName);
+            string dir = Path.GetDirectoryName(Path.GetFullPath(_driverDataFileName));
       
             if (!Directory.Exists(dir))
             {

@@ -35,9 +35,9 @@ namespace EvviZo.Class
          
             try
             {   
-                if( ! Directory.Exists(Path.GetDirectoryName(_driverDataFileName)) )
+                if( ! Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(_driverDataFileName))) )
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(_driverDataFileName));
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_driverDataFileName)));
                 }
             }
             catch (Exception ex)
@@ -92,12 +92,17 @@ namespace EvviZo.Class
             try
             {
                 // Covers the new file, and also keeps any object already held when the file is
-                // missing. The type needs a public parameterless constructor for Activator.
+                // missing; that object is then saved to the new file. The type needs a public
+                // parameterless constructor for Activator.
                 if (_driverDataObject == null)
                 {
                     _driverDataObject = (DriverStructureDataType)Activator.CreateInstance(typeof(DriverStructureDataType));
                     Save();
                 }      
+                else if (new FileInfo(_driverDataFileName).Length == 0)
+                {
+                    Save();
+                }
                 
                 return true;
             }
@@ -124,9 +129,9 @@ namespace EvviZo.Class
                     }
                     else
                     {
-                        if (!Directory.Exists(Path.GetDirectoryName(_driverDataFileName)))
+                        if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(_driverDataFileName))))
                         {
-                            Directory.CreateDirectory(Path.GetDirectoryName(_driverDataFileName));
+                            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_driverDataFileName)));
                         }
                         FileStream fs = File.Create(_driverDataFileName);
                         fs.Close();

@@ -32,11 +32,10 @@ namespace EvviZo.Class
     }
 
     /// <summary>
-    /// XmlAttribute on a list property: a List cannot be written as an XML attribute, so whether
-    /// XmlSerializer accepts this mapping is not shown here. StatList has no initializer and is
-    /// null until it is assigned.
+    /// Written as a StatList element holding one StatItem element per item. StatList has no
+    /// initializer and is null until it is assigned.
     /// </summary>
-    [XmlAttribute("StatList")]
+    [XmlArray("StatList")]
     public List<StatItem> StatList { get; set; }
 
   }

@@ -31,13 +31,12 @@ namespace EvviZo.Class
 
     public Host()
     {
-      // HostSSLServer and HostTimeout are not initialized here. Validate reads
-      // HostSSLServer.Length when SSL is on, so a null value throws NullReferenceException.
+      // HostTimeout is not initialized here.
       TerminalID = "";
       MerchantID = "";
       HostIPAddress = "";
       HostIPPort = 0;
-      HostIPAddress = "";
+      HostSSLServer = "";
     }
 
     public override string ToString()

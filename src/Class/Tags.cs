@@ -37,10 +37,8 @@ namespace EvviZo.Class
             [XmlIgnore]
             public PrivateElement PrivateElement { get; set; }
             /// <summary>
-            /// This is the only identifier that XML serialization writes or reads, and it always
-            /// maps to TagID. An item built by the parameterless constructor during deserialization
-            /// keeps IsPrivateElement false, so after an XML round trip every item is looked up as
-            /// an EmvElement, even if it was created as a PrivateElement.
+            /// The identifier XML serialization writes for an EMV element; it maps to TagID. A
+            /// private element writes PrivateID in its place.
             /// </summary>
             [XmlAttribute("ID")]
             public int ID
@@ -48,14 +46,25 @@ namespace EvviZo.Class
                 get { return (int)TagID; }
                 set { TagID = (EmvElement)value; }
             }
+            public bool ShouldSerializeID() { return !IsPrivateElement; }
+            /// <summary>
+            /// The identifier XML serialization writes for a private element. Reading it marks the
+            /// item as a private element, so it stays one after an XML round trip.
+            /// </summary>
+            [XmlAttribute("PrivateID")]
+            public int PrivateID
+            {
+                get { return (int)PrivateElement; }
+                set { PrivateElement = (PrivateElement)value; IsPrivateElement = true; }
+            }
+            public bool ShouldSerializePrivateID() { return IsPrivateElement; }
             [XmlAttribute("Val")]
             public string TagValue { get; set; }
 
             /// <summary>
-            /// This is set only by the two typed constructors. It decides whether Description,
-            /// ToTLV and the list printers read TagID or PrivateElement. An item created through
-            /// the parameterless constructor, as the XML serializer does, keeps the default of
-            /// false.
+            /// This is set by the two typed constructors and by PrivateID. It decides whether
+            /// Description, ToTLV and the list printers read TagID or PrivateElement. An item
+            /// created through the parameterless constructor keeps the default of false.
             /// </summary>
             [XmlIgnore]
             public bool IsPrivateElement { get; private set; }
@@ -417,6 +426,9 @@ namespace EvviZo.Class
                         // Only the first byte of the Cryptogram Information Data is decoded. The
                         // current and the saved first CID share this decoder.
                         byte[] cid = Utilities.StringToHexArray(TagValue);
+                        // An empty value gives an empty list.
+                        if (cid.Length < 1)
+                            return returnValue;
                         
                         // The top two bits choose the cryptogram type. For example, 0x80 & 0xC0 =
                         // 0x80 is ARQC, and 0x5A & 0xC0 = 0x40 is TC. All four two-bit
@@ -529,7 +541,7 @@ namespace EvviZo.Class
 
             /// <summary>
             /// Needed by XmlSerializer. An item made this way starts as an EmvElement with
-            /// IsPrivateElement false.
+            /// IsPrivateElement false, until PrivateID is set.
             /// </summary>
             public TagItem() { }
             /// <summary>
@@ -558,9 +570,9 @@ namespace EvviZo.Class
 
         /// <summary>
         /// Root element for the XML form. Each TagItem becomes a Tag element that carries only the
-        /// ID and Val attributes, so the result has the shape &lt;TagList&gt;&lt;Tag ID="..."
-        /// Val="..." /&gt;&lt;/TagList&gt;. Serialize writes this shape, and both the string
-        /// constructor and SetSerializeTags read it back.
+        /// ID (PrivateID for a private element) and Val attributes, so the result has the shape
+        /// &lt;TagList&gt;&lt;Tag ID="..." Val="..." /&gt;&lt;/TagList&gt;. Serialize writes this
+        /// shape, and both the string constructor and SetSerializeTags read it back.
         /// </summary>
         [XmlRoot("TagList")]
         public class BareBonesTagList
@@ -1058,12 +1070,16 @@ namespace EvviZo.Class
                 using (XmlReader safeReader = XmlReader.Create(xmlReader, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
                 {
                     var newTags = (BareBonesTagList)serializer.Deserialize(safeReader); ;
-                    // Each item is applied through SetStringValue by TagID. Items with a null Val
-                    // are skipped, duplicates are merged into one entry, the cryptogram and CID
-                    // history rules apply in document order, and one event fires per applied item.
+                    // Each item is applied through SetStringValue by TagID, or by PrivateElement for
+                    // a private one. Items with a null Val are skipped, duplicates are merged into
+                    // one entry, the cryptogram and CID history rules apply in document order, and
+                    // one event fires per applied item.
                     foreach (TagItem item in newTags.TagList)
                     {
-                        SetStringValue(item.TagID, item.TagValue);
+                        if (item.IsPrivateElement)
+                            SetStringValue(item.PrivateElement, item.TagValue);
+                        else
+                            SetStringValue(item.TagID, item.TagValue);
                     }
                 }
                 // One more event after all items are applied, so a handler always sees the final

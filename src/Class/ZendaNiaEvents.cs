@@ -80,7 +80,7 @@ namespace EvviZo.Class
             // The file must be validated before these writes, because the writes do not create the
             // folder.
             WriteToEventLog(EventLogArgs.Level.TopLevel, Environment.NewLine + String.Format("{0}\t\tVersion {1}\t\t{2:yyyy/MM/dd hh:mm:ss tt}", _eventLogFileName, Globals.Instance.Version, DateTime.Now)); 
-            WriteToEventLog(EventLogArgs.Level.TopLevel, String.Format(CultureInfo.InvariantCulture, "{0:hh:mm:ss.fff} {{StartLog}}", DateTime.Now));                        
+            WriteToEventLog(EventLogArgs.Level.TopLevel, String.Format(CultureInfo.InvariantCulture, "{0:HH:mm:ss.fff} {{StartLog}}", DateTime.Now));                        
             // The title goes through TriggerEventLog, so it reaches subscribers as well as the
             // file; the two header lines above go to the file only.
             TriggerEventLog(this, new EventLogArgs( EventLogArgs.Level.TopLevel, eventLogTitle, false) );
@@ -91,7 +91,7 @@ namespace EvviZo.Class
         /// </summary>
         internal void EndEventLog()
         {   
-            WriteToEventLog(EventLogArgs.Level.TopLevel, String.Format(CultureInfo.InvariantCulture, "{0:hh:mm:ss.fff} {{EndLog}}", DateTime.Now));
+            WriteToEventLog(EventLogArgs.Level.TopLevel, String.Format(CultureInfo.InvariantCulture, "{0:HH:mm:ss.fff} {{EndLog}}", DateTime.Now));
         }
 
 
@@ -243,7 +243,7 @@ namespace EvviZo.Class
 
                 // The handler may have changed AllowEmptyEntry, and its value is what is checked
                 // here, not the argument passed in.
-                if (eventArgs.AllowEmptyEntry == false && (eventArgs.TagData == null || eventArgs.TagData.Length == 0))
+                if (eventArgs.AllowEmptyEntry == false && string.IsNullOrWhiteSpace(eventArgs.TagData))
                 {
                     throw new TxnException(Message.GetOperatorText(Message.OperatorMessageID.INVALID_CALLBACK_DATA));
                 }
@@ -330,9 +330,9 @@ namespace EvviZo.Class
 
             try
             {
-                if (!Directory.Exists(Path.GetDirectoryName(fileName)))
+                if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(fileName))))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(fileName)));
                 }
             }
             catch (Exception ex)
@@ -386,9 +386,9 @@ namespace EvviZo.Class
 
             try
             {
-                if (!Directory.Exists(Path.GetDirectoryName(fileName)))
+                if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(fileName))))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(fileName)));
                 }
             }
             catch (Exception ex)

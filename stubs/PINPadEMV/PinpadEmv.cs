@@ -22,6 +22,17 @@ namespace PINPadEMV.AshraitEmv
         public Action<object, ReceivedDataEventArgs> ReceivedAction { get; set; }
         public bool IsOpen { get; private set; }
 
+        /// <summary>
+        /// Milliseconds the pad takes to answer. 0 answers before Send returns, as a fast pad can,
+        /// and a negative value never answers, as when no pad is on the line.
+        /// </summary>
+        public static int ReplyDelay { get; set; } = 50;
+
+        /// <summary>
+        /// The last request as it went over the line.
+        /// </summary>
+        public static string LastRequest { get; private set; }
+
         public void Open()
         {
             if (string.IsNullOrEmpty(PortName))
@@ -42,6 +53,7 @@ namespace PINPadEMV.AshraitEmv
         {
             if (!IsOpen)
                 throw new InvalidOperationException("The port " + PortName + " is not open");
+            LastRequest = data;
             var request = new Dictionary<string, string>();
             for (int loc = 0; loc + 8 <= data.Length;)
             {
@@ -50,13 +62,17 @@ namespace PINPadEMV.AshraitEmv
                 loc += 8 + length;
             }
             byte[] reply = Encoding.Default.GetBytes(Answer(request));
-            new Thread(() =>
+            int delay = ReplyDelay;
+            Action answer = () =>
             {
-                Thread.Sleep(50);
                 var action = ReceivedAction;
                 if (action != null)
                     action(this, new ReceivedDataEventArgs(reply));
-            }) { IsBackground = true }.Start();
+            };
+            if (delay == 0)
+                answer();
+            else if (delay > 0)
+                new Thread(() => { Thread.Sleep(delay); answer(); }) { IsBackground = true }.Start();
         }
 
         private string Answer(Dictionary<string, string> request)
@@ -87,7 +103,12 @@ namespace PINPadEMV.AshraitEmv
                 case "009":
                     Append(reply, "T00E", SerialNumber);
                     break;
-                case "00B": // start of file: open a new file session
+                case "00B": // start of file: open a new file session, for a file that is not empty
+                    if (Value(request, "T03E") == "0")
+                    {
+                        result = "1005";
+                        break;
+                    }
                     _fileSession++;
                     _nextBlock = 0;
                     Append(reply, "T02A", _fileSession.ToString(CultureInfo.InvariantCulture));

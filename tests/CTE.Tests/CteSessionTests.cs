@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using EvviZo.Class;
+using PINPadEMV.AshraitEmv;
 using Xunit;
 
 namespace CTE.Tests
@@ -84,6 +85,24 @@ namespace CTE.Tests
         }
 
         [Fact]
+        public void Open_TakesAnEarlyReply_AndAFailedLinkLeavesTheOpenSession()
+        {
+            CTETxnObject first;
+            try
+            {
+                PinpadEmv.ReplyDelay = 0;
+                first = Open();
+                PinpadEmv.ReplyDelay = -1;
+                Assert.Null(_cte.Open(Config()));
+            }
+            finally
+            {
+                PinpadEmv.ReplyDelay = 50;
+            }
+            Assert.Equal(TxnObject.PINPadResultCode.Success, _cte.GetSerialNumber(first));
+        }
+
+        [Fact]
         public void GetSerialNumber_ReadsThePadsSerial()
         {
             CTETxnObject txn = Open();
@@ -138,7 +157,8 @@ namespace CTE.Tests
         {
             CTETxnObject txn = Started();
             Assert.Equal(TxnObject.PINPadResultCode.Success, _cte.FinishTransaction(txn));
-            Assert.Equal("iw_IL", txn.TagsObj.GetStringValue(Tags.PrivateElement.T05B_DISPLAY_LANGUAGE));
+            Assert.Contains("T05B0005iw_IL", LastSent("020"));
+            Assert.Equal(2, txn.TagsObj.GetIntValue(Tags.PrivateElement.T05B_DISPLAY_LANGUAGE));
         }
 
         [Fact]
@@ -152,6 +172,8 @@ namespace CTE.Tests
             Assert.Contains("T029000201", LastSent("019"));
             Assert.Contains("T05B0005en_US", LastSent("019"));
             Assert.DoesNotContain("T021", LastSent("019"));
+            Assert.Equal(TxnObject.PINPadResultCode.Success, _cte.DisplayMessage(txn));
+            Assert.Contains("T05B0005en_US", LastSent("019"));
         }
 
         [Fact]
@@ -183,6 +205,7 @@ namespace CTE.Tests
                 Assert.Single(_sent, s => s.StartsWith("T001000300D"));
                 Assert.Single(_sent, s => s.StartsWith("T001000300E"));
             }
+            Assert.Equal("T001000300ET0570003001", PinpadEmv.LastRequest);
         }
 
         [Fact]
@@ -278,9 +301,17 @@ namespace CTE.Tests
         }
 
         [Fact]
-        public void StartParametersUpload_RefusesANullListOrAMissingFile()
+        public void StartParametersUpload_StopsAtARefusedOrMissingFile_AndANullList()
         {
             CTETxnObject txn = Open();
+            txn.TagsObj.SetIntValue(Tags.PrivateElement.T005_TIMEOUT, 5);
+            string empty = Path.Combine(_folder, "empty.bin"), file = Path.Combine(_folder, "params.xml");
+            File.WriteAllText(empty, "");
+            File.WriteAllText(file, "x");
+            var refused = new Dictionary<int, PINPadFile> { { 1, new PINPadFile { FileName = empty, FolderName = TxnObject.FolderName.HOST } }, { 2, new PINPadFile { FileName = file } } };
+            Assert.Equal(TxnObject.PINPadResultCode.InvalidFileSize, _cte.StartParametersUpload(txn, refused));
+            lock (_sent)
+                Assert.DoesNotContain(_sent, s => s.StartsWith("T001000300E"));
             var missing = new Dictionary<int, PINPadFile> { { 1, new PINPadFile { FileName = Path.Combine(_folder, "none.bin") } } };
             Assert.Equal(TxnObject.PINPadResultCode.None, _cte.StartParametersUpload(txn, missing));
             Assert.True(txn.PINPadObj.IsOpen);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Xml.Serialization;
 using EvviZo.Class;
 using Xunit;
 
@@ -81,7 +82,6 @@ namespace CTE.Tests
             Directory.CreateDirectory(_folder);
             string file = Path.Combine(_folder, "cte.xml");
             var config = new CTEConfig();
-            config.PINPad = new PINPad();
             config.SetDefaultValues();
             config.PINPad.SerialCommPort = "COM7";
             config.PINPad.UsePing = true;
@@ -111,6 +111,17 @@ namespace CTE.Tests
 
             var ex = Assert.Throws<TxnException>(() => config.LoadFromFile(Path.Combine(_folder, "none.xml"), "CTESettings"));
             Assert.StartsWith("Error loading the configuration file", ex.Message);
+        }
+
+        [Fact]
+        public void EngineStatistics_RoundTripsItsStatList()
+        {
+            var serializer = new XmlSerializer(typeof(EngineStatistics));
+            var text = new StringWriter();
+            serializer.Serialize(text, new EngineStatistics { StatList = new List<EngineStatistics.StatItem> { new EngineStatistics.StatItem("Purchases", 3) } });
+            var loaded = (EngineStatistics)serializer.Deserialize(new StringReader(text.ToString()));
+            Assert.Equal("Purchases", loaded.StatList[0].Description);
+            Assert.Equal(3, loaded.StatList[0].Value);
         }
 
         [Fact]

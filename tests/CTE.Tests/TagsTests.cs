@@ -18,6 +18,10 @@ namespace CTE.Tests
 
             var fromXml = new Tags(tags.Serialize()).ToList;
             Assert.Equal(tags.ToList.Select(t => t.ID + "=" + t.TagValue), fromXml.Select(t => t.ID + "=" + t.TagValue));
+            Assert.Equal(tags.ToList.Select(Key), fromXml.Select(Key));
+            var setFromXml = new Tags();
+            setFromXml.SetSerializeTags(tags.Serialize());
+            Assert.Equal(tags.ToList.Select(Key), setFromXml.ToList.Select(Key));
 
             var fromTlv = Tags.StringToList(tags.ToTLV());
             Assert.Equal(tags.ToList.Select(Key), fromTlv.Select(Key));
